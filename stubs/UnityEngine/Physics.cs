@@ -1,0 +1,218 @@
+// Stand-in for the Unity 4 engine: plain rigid-body physics (boxes falling on planes), raycasts and the camera.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    public class Collider : Component
+    {
+        internal bool plane; // a Plane primitive (10 x 10 in x and z), else a unit box
+    }
+
+    public class Collision
+    {
+        public Vector3 relativeVelocity, impactForceSum;
+    }
+
+    public class Rigidbody : Component
+    {
+        const float mass = 1;
+        bool kinematic, sleeping;
+        int calmSteps;
+        Vector3 force, torque;
+        internal Vector3 angularVelocity;
+        internal HashSet<Collider> touching = new HashSet<Collider>();
+        public Vector3 velocity;
+        public float maxAngularVelocity = 7;
+
+        public bool isKinematic { get { return kinematic; } set { kinematic = value; WakeUp(); } }
+        public bool IsSleeping() { return sleeping; }
+        void WakeUp() { sleeping = false; calmSteps = 0; }
+
+        public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+        public void AddForce(Vector3 f, ForceMode mode) { force += Scaled(f, mode, 1 / mass); WakeUp(); }
+        public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
+        public void AddTorque(Vector3 t, ForceMode mode) { torque += Scaled(t, mode, 1 / Inertia); WakeUp(); }
+        public void MovePosition(Vector3 position) { transform.position = position; WakeUp(); }
+
+        // Turns a force of any mode into a change of velocity per step of dt (applied as * dt).
+        static Vector3 Scaled(Vector3 f, ForceMode mode, float inverseMass)
+        {
+            switch (mode)
+            {
+                case ForceMode.Force: return f * inverseMass;
+                case ForceMode.Acceleration: return f;
+                case ForceMode.Impulse: return f * inverseMass / Time.fixedDeltaTime;
+                default: return f / Time.fixedDeltaTime;
+            }
+        }
+
+        Vector3 Size { get { return transform.lossyScale; } }
+        float Inertia { get { Vector3 s = Size; return mass * (s.x * s.x + s.y * s.y + s.z * s.z) / 18; } }
+
+        internal void Step(float dt, List<Collider> statics)
+        {
+            if (kinematic || sleeping) { force = torque = Vector3.zero; return; }
+            velocity += (Physics.gravity + force) * dt;
+            angularVelocity += torque * dt;
+            force = torque = Vector3.zero;
+            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
+            angularVelocity *= 1 - 0.05f * dt;
+            transform.position += velocity * dt;
+            if (angularVelocity.magnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt / Mathf.Deg2Rad, angularVelocity) * transform.rotation;
+            foreach (Collider c in statics) Collide(c);
+            if (velocity.magnitude < 0.14f && angularVelocity.magnitude < 0.14f) calmSteps++; else calmSteps = 0;
+            if (calmSteps > 10) { sleeping = true; velocity = angularVelocity = Vector3.zero; }
+        }
+
+        // Box against a plane: each corner under the plane gets a bounce and friction impulse.
+        void Collide(Collider plane)
+        {
+            Transform t = plane.transform;
+            Vector3 n = t.rotation * Vector3.up, center = transform.position;
+            Vector3 half = Size * 0.5f;
+            var contacts = new List<Vector3>();
+            float depth = 0, gap = float.MaxValue;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = center + transform.rotation * new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+                Vector3 local = t.InverseTransformPoint(corner);
+                if (Math.Abs(local.x) > 5 || Math.Abs(local.z) > 5) continue;
+                float d = Vector3.Dot(corner - t.position, n);
+                gap = Math.Min(gap, d);
+                if (d < 0) { contacts.Add(corner - center); depth = Math.Max(depth, -d); }
+            }
+            if (contacts.Count == 0)
+            {
+                if (gap > 0.02f) touching.Remove(plane);
+                return;
+            }
+            transform.position += n * depth;
+            Vector3 before = velocity, impulse = Vector3.zero;
+            float invI = 1 / Inertia;
+            // Hard hits bounce back with 0.3 of their speed; slow ones just stop.
+            float[] bounce = contacts.Select(r => Vector3.Dot(PointVelocity(r), n)).Select(vn => vn < -1 ? -0.3f * vn : 0).ToArray();
+            for (int pass = 0; pass < 4; pass++)
+            {
+                for (int i = 0; i < contacts.Count; i++)
+                {
+                    Vector3 r = contacts[i], v = PointVelocity(r);
+                    float vn = Vector3.Dot(v, n), dv = bounce[i] - vn;
+                    if (dv <= 0) continue;
+                    Vector3 rn = Vector3.Cross(r, n);
+                    float jn = dv / (1 / mass + invI * rn.sqrMagnitude);
+                    Vector3 tangent = v - n * vn;
+                    Vector3 tn = tangent.normalized, rt = Vector3.Cross(r, tn);
+                    float jt = Math.Min(tangent.magnitude / (1 / mass + invI * rt.sqrMagnitude), 0.5f * jn);
+                    Vector3 j = n * jn - tn * jt;
+                    velocity += j / mass;
+                    angularVelocity += Vector3.Cross(r, j) * invI;
+                    impulse += j;
+                }
+            }
+            if (touching.Add(plane))
+            {
+                Collision collision = new Collision { relativeVelocity = before, impactForceSum = impulse };
+                foreach (Component c in gameObject.components.ToArray()) Player.Call(c, "OnCollisionEnter", collision);
+            }
+        }
+
+        Vector3 PointVelocity(Vector3 r) { return velocity + Vector3.Cross(angularVelocity, r); }
+    }
+
+    public struct Ray
+    {
+        public Vector3 origin, direction;
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public Transform transform;
+        internal float distance;
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+
+        static IEnumerable<Collider> Colliders { get { return Player.Objects.Where(o => !o.destroyed).SelectMany(o => o.components.OfType<Collider>()); } }
+
+        internal static void Step(float dt)
+        {
+            List<Collider> statics = Colliders.Where(c => c.rigidbody == null).ToList();
+            foreach (Rigidbody body in Player.Objects.Where(o => !o.destroyed).Select(o => o.rigidbody).Where(b => b != null).ToList())
+                body.Step(dt, statics);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
+        {
+            return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask)
+        {
+            hit = new RaycastHit { distance = float.MaxValue };
+            direction = direction.normalized;
+            foreach (Collider c in Colliders.Where(c => (layerMask & (1 << c.gameObject.layer)) != 0))
+            {
+                // In the collider's own space the ray keeps its parameter, so t is a world distance.
+                Transform t = c.transform;
+                Vector3 o = t.InverseTransformPoint(origin), d = t.InverseTransformPoint(origin + direction) - o;
+                float near = 0, far = distance;
+                Vector3 min = c.plane ? new Vector3(-5, 0, -5) : Vector3.one * -0.5f, max = c.plane ? new Vector3(5, 0, 5) : Vector3.one * 0.5f;
+                float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, mins = { min.x, min.y, min.z }, maxs = { max.x, max.y, max.z };
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    if (Math.Abs(ds[i]) < 1e-6f)
+                    {
+                        if (os[i] < mins[i] || os[i] > maxs[i]) far = -1;
+                        continue;
+                    }
+                    float t1 = (mins[i] - os[i]) / ds[i], t2 = (maxs[i] - os[i]) / ds[i];
+                    near = Math.Max(near, Math.Min(t1, t2));
+                    far = Math.Min(far, Math.Max(t1, t2));
+                }
+                if (near <= far && near < hit.distance)
+                    hit = new RaycastHit { distance = near, point = origin + direction * near, transform = t };
+            }
+            return hit.transform != null;
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+
+        public static Camera main
+        {
+            get { return Player.Objects.Where(o => !o.destroyed).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+        }
+
+        float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
+
+        // Screen points are pixels from the bottom left, with z the depth along the camera's forward.
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = v.z * TanHalf, w = h * Screen.width / Screen.height;
+            return new Vector3((v.x / w + 1) / 2 * Screen.width, (v.y / h + 1) / 2 * Screen.height, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float h = p.z * TanHalf, w = h * Screen.width / Screen.height;
+            Vector3 v = new Vector3((p.x / Screen.width * 2 - 1) * w, (p.y / Screen.height * 2 - 1) * h, p.z);
+            return transform.position + transform.rotation * v;
+        }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(transform.position, ScreenToWorldPoint(new Vector3(p.x, p.y, 1)) - transform.position);
+        }
+    }
+}
