@@ -66,6 +66,7 @@ public static class Program
             case "main":
                 MainCamera(new Vector3(0, 12, 0), Quaternion.Euler(90, 0, 0));
                 Table();
+                Walls(3, 5);
                 Plane("plane", new Vector3(0, -1, 0), Quaternion.identity);
                 new GameObject("cubes").transform.position = new Vector3(0, 3, 0);
                 new GameObject("TouchHelper").AddComponent<TouchHelper>();
@@ -85,6 +86,7 @@ public static class Program
             case "Roll":
                 MainCamera(new Vector3(0, 12, 0), Quaternion.Euler(90, 0, 0));
                 Table();
+                Walls(5, 5);
                 Transform cubes = new GameObject("cubes").transform;
                 string[] kinds = { "d6", "d6", "d20" };
                 for (int i = 0; i < kinds.Length; i++)
@@ -117,6 +119,15 @@ public static class Program
         GameObject table = Plane("PlaneTable", Vector3.zero, Quaternion.identity);
         table.layer = 8;
         table.AddComponent<CameraSpy>();
+    }
+
+    // Unseen walls at the table's edges keep the dice on it.
+    static void Walls(float x, float z)
+    {
+        Plane("wall", new Vector3(-x, 0, 0), Quaternion.Euler(0, 0, -90));
+        Plane("wall", new Vector3(x, 0, 0), Quaternion.Euler(0, 0, 90));
+        Plane("wall", new Vector3(0, 0, -z), Quaternion.Euler(90, 0, 0));
+        Plane("wall", new Vector3(0, 0, z), Quaternion.Euler(-90, 0, 0));
     }
 
     static GameObject Plane(string name, Vector3 position, Quaternion rotation)

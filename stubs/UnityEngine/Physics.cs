@@ -61,63 +61,63 @@ namespace UnityEngine
             force = torque = Vector3.zero;
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
             angularVelocity *= 1 - 0.05f * dt;
+            foreach (Collider c in statics) Collide(c, dt);
             transform.position += velocity * dt;
             if (angularVelocity.magnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt / Mathf.Deg2Rad, angularVelocity) * transform.rotation;
-            foreach (Collider c in statics) Collide(c);
             if (velocity.magnitude < 0.14f && angularVelocity.magnitude < 0.14f) calmSteps++; else calmSteps = 0;
             if (calmSteps > 10) { sleeping = true; velocity = angularVelocity = Vector3.zero; }
         }
 
-        // Box against a plane: each corner under the plane gets a bounce and friction impulse.
-        void Collide(Collider plane)
+        // Box against a plane: the corners on or under it take impulses (summed, never pulling)
+        // that stop them, bounce hard hits back with 0.3 of their speed and push out what sank in;
+        // friction up to half the push stops sliding.
+        void Collide(Collider plane, float dt)
         {
             Transform t = plane.transform;
-            Vector3 n = t.rotation * Vector3.up, center = transform.position;
-            Vector3 half = Size * 0.5f;
-            var contacts = new List<Vector3>();
-            float depth = 0, gap = float.MaxValue;
+            Vector3 n = t.rotation * Vector3.up, center = transform.position, half = Size * 0.5f;
+            var arms = new List<Vector3>();
+            var targets = new List<float>();
             for (int i = 0; i < 8; i++)
             {
-                Vector3 corner = center + transform.rotation * new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                Vector3 local = t.InverseTransformPoint(corner);
-                if (Math.Abs(local.x) > 5 || Math.Abs(local.z) > 5) continue;
-                float d = Vector3.Dot(corner - t.position, n);
-                gap = Math.Min(gap, d);
-                if (d < 0) { contacts.Add(corner - center); depth = Math.Max(depth, -d); }
+                Vector3 r = transform.rotation * new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+                Vector3 local = t.InverseTransformPoint(center + r);
+                float d = Vector3.Dot(center + r - t.position, n), vn = Vector3.Dot(PointVelocity(r), n);
+                if (Math.Abs(local.x) > 5 || Math.Abs(local.z) > 5 || d > 0.01f || d < -0.5f) continue;
+                arms.Add(r);
+                targets.Add(vn < -1 ? -0.3f * vn : -0.2f * d / dt);
             }
-            if (contacts.Count == 0)
-            {
-                if (gap > 0.02f) touching.Remove(plane);
-                return;
-            }
-            transform.position += n * depth;
-            Vector3 before = velocity, impulse = Vector3.zero;
+            if (arms.Count == 0) { touching.Remove(plane); return; }
+            Vector3 before = velocity;
             float invI = 1 / Inertia;
-            // Hard hits bounce back with 0.3 of their speed; slow ones just stop.
-            float[] bounce = contacts.Select(r => Vector3.Dot(PointVelocity(r), n)).Select(vn => vn < -1 ? -0.3f * vn : 0).ToArray();
-            for (int pass = 0; pass < 4; pass++)
+            float[] pushes = new float[arms.Count];
+            Vector3[] rubs = new Vector3[arms.Count];
+            for (int pass = 0; pass < 10; pass++)
             {
-                for (int i = 0; i < contacts.Count; i++)
+                for (int i = 0; i < arms.Count; i++)
                 {
-                    Vector3 r = contacts[i], v = PointVelocity(r);
-                    float vn = Vector3.Dot(v, n), dv = bounce[i] - vn;
-                    if (dv <= 0) continue;
-                    Vector3 rn = Vector3.Cross(r, n);
-                    float jn = dv / (1 / mass + invI * rn.sqrMagnitude);
-                    Vector3 tangent = v - n * vn;
-                    Vector3 tn = tangent.normalized, rt = Vector3.Cross(r, tn);
-                    float jt = Math.Min(tangent.magnitude / (1 / mass + invI * rt.sqrMagnitude), 0.5f * jn);
-                    Vector3 j = n * jn - tn * jt;
-                    velocity += j / mass;
-                    angularVelocity += Vector3.Cross(r, j) * invI;
-                    impulse += j;
+                    Vector3 r = arms[i];
+                    float push = Math.Max(0, pushes[i] + (targets[i] - Vector3.Dot(PointVelocity(r), n)) / (1 / mass + invI * Vector3.Cross(r, n).sqrMagnitude));
+                    Apply(r, n * (push - pushes[i]), invI);
+                    pushes[i] = push;
+                    Vector3 v = PointVelocity(r), slide = v - n * Vector3.Dot(v, n);
+                    if (slide.magnitude < 1e-6f) continue;
+                    Vector3 rub = rubs[i] - slide / (1 / mass + invI * Vector3.Cross(r, slide.normalized).sqrMagnitude);
+                    if (rub.magnitude > 0.5f * push) rub = rub.normalized * 0.5f * push;
+                    Apply(r, rub - rubs[i], invI);
+                    rubs[i] = rub;
                 }
             }
             if (touching.Add(plane))
             {
-                Collision collision = new Collision { relativeVelocity = before, impactForceSum = impulse };
+                Collision collision = new Collision { relativeVelocity = before, impactForceSum = n * pushes.Sum() + rubs.Aggregate(Vector3.zero, (a, b) => a + b) };
                 foreach (Component c in gameObject.components.ToArray()) Player.Call(c, "OnCollisionEnter", collision);
             }
+        }
+
+        void Apply(Vector3 arm, Vector3 impulse, float invI)
+        {
+            velocity += impulse / mass;
+            angularVelocity += Vector3.Cross(arm, impulse) * invI;
         }
 
         Vector3 PointVelocity(Vector3 r) { return velocity + Vector3.Cross(angularVelocity, r); }
