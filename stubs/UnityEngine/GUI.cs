@@ -78,7 +78,7 @@ namespace UnityEngine
 
         static GUISkin current;
         static readonly GUISkin defaultSkin = new GUISkin();
-        internal static List<Control> controls = new List<Control>(), lastControls = new List<Control>();
+        internal static List<Control> controls = new List<Control>();
         internal static string click;
         internal static int clickIndex, clickSeen;
         internal static bool clickFound;
@@ -119,7 +119,6 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            lastControls = controls;
             controls = new List<Control>();
             clickSeen = 0;
             clickFound = false;
