@@ -61,17 +61,18 @@ namespace UnityEngine
             force = torque = Vector3.zero;
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
             angularVelocity *= 1 - 0.05f * dt;
-            foreach (Collider c in statics) Collide(c, dt);
+            int corners = statics.Sum(c => Collide(c, dt));
             transform.position += velocity * dt;
             if (angularVelocity.magnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt / Mathf.Deg2Rad, angularVelocity) * transform.rotation;
-            if (velocity.magnitude < 0.14f && angularVelocity.magnitude < 0.14f) calmSteps++; else calmSteps = 0;
+            // A box sleeps once calm, in the air or on a face (not balanced on an edge or a corner).
+            if (velocity.magnitude < 0.14f && angularVelocity.magnitude < 0.14f && (corners == 0 || corners > 2)) calmSteps++; else calmSteps = 0;
             if (calmSteps > 10) { sleeping = true; velocity = angularVelocity = Vector3.zero; }
         }
 
         // Box against a plane: the corners on or under it take impulses (summed, never pulling)
         // that stop them, bounce hard hits back with 0.3 of their speed and push out what sank in;
         // friction up to half the push stops sliding.
-        void Collide(Collider plane, float dt)
+        int Collide(Collider plane, float dt)
         {
             Transform t = plane.transform;
             Vector3 n = t.rotation * Vector3.up, center = transform.position, half = Size * 0.5f;
@@ -82,11 +83,11 @@ namespace UnityEngine
                 Vector3 r = transform.rotation * new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
                 Vector3 local = t.InverseTransformPoint(center + r);
                 float d = Vector3.Dot(center + r - t.position, n), vn = Vector3.Dot(PointVelocity(r), n);
-                if (Math.Abs(local.x) > 5 || Math.Abs(local.z) > 5 || d > 0.01f || d < -0.5f) continue;
+                if (Math.Abs(local.x) > 5 || Math.Abs(local.z) > 5 || d > 0.01f || d < -1) continue;
                 arms.Add(r);
-                targets.Add(vn < -1 ? -0.3f * vn : -0.2f * d / dt);
+                targets.Add(vn < -1 ? -0.3f * vn : Math.Min(-0.2f * d / dt, 1));
             }
-            if (arms.Count == 0) { touching.Remove(plane); return; }
+            if (arms.Count == 0) { touching.Remove(plane); return 0; }
             Vector3 before = velocity;
             float invI = 1 / Inertia;
             float[] pushes = new float[arms.Count];
@@ -112,6 +113,7 @@ namespace UnityEngine
                 Collision collision = new Collision { relativeVelocity = before, impactForceSum = n * pushes.Sum() + rubs.Aggregate(Vector3.zero, (a, b) => a + b) };
                 foreach (Component c in gameObject.components.ToArray()) Player.Call(c, "OnCollisionEnter", collision);
             }
+            return arms.Count;
         }
 
         void Apply(Vector3 arm, Vector3 impulse, float invI)
