@@ -53,7 +53,7 @@ namespace UnityEngine
         Vector3 Size { get { return transform.lossyScale; } }
         float Inertia { get { Vector3 s = Size; return mass * (s.x * s.x + s.y * s.y + s.z * s.z) / 18; } }
 
-        internal void Step(float dt, List<Collider> statics)
+        internal void Step(float dt, List<Collider> statics, List<Rigidbody> bodies)
         {
             if (kinematic || sleeping) { force = torque = Vector3.zero; return; }
             velocity += (Physics.gravity + force) * dt;
@@ -64,6 +64,7 @@ namespace UnityEngine
             int corners = statics.Sum(c => Collide(c, dt));
             transform.position += velocity * dt;
             if (angularVelocity.magnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt / Mathf.Deg2Rad, angularVelocity) * transform.rotation;
+            foreach (Rigidbody other in bodies) if (other != this) Separate(other);
             // A box sleeps once calm, in the air or on a face (not balanced on an edge or a corner).
             if (velocity.magnitude < 0.14f && angularVelocity.magnitude < 0.14f && (corners == 0 || corners > 2)) calmSteps++; else calmSteps = 0;
             if (calmSteps > 10) { sleeping = true; velocity = angularVelocity = Vector3.zero; }
@@ -116,6 +117,16 @@ namespace UnityEngine
             return arms.Count;
         }
 
+        // Bodies keep apart sideways, as upright cylinders as wide as their boxes; the other one stays put.
+        void Separate(Rigidbody other)
+        {
+            Vector3 d = Vector3.Scale(transform.position - other.transform.position, new Vector3(1, 0, 1));
+            float gap = (Size.x + other.Size.x) / 2 - d.magnitude;
+            if (gap <= 0 || d.magnitude < 1e-4f) return;
+            transform.position += d.normalized * gap;
+            velocity -= d.normalized * Math.Min(0, Vector3.Dot(velocity, d.normalized));
+        }
+
         void Apply(Vector3 arm, Vector3 impulse, float invI)
         {
             velocity += impulse / mass;
@@ -147,8 +158,8 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             List<Collider> statics = Colliders.Where(c => c.rigidbody == null).ToList();
-            foreach (Rigidbody body in Player.Objects.Where(o => !o.destroyed).Select(o => o.rigidbody).Where(b => b != null).ToList())
-                body.Step(dt, statics);
+            List<Rigidbody> bodies = Player.Objects.Where(o => !o.destroyed).Select(o => o.rigidbody).Where(b => b != null).ToList();
+            foreach (Rigidbody body in bodies) body.Step(dt, statics, bodies);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
