@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     public class Collider : Component
     {
@@ -33,22 +33,10 @@ namespace UnityEngine
         void WakeUp() { sleeping = false; calmSteps = 0; }
 
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(Vector3 f, ForceMode mode) { force += Scaled(f, mode, 1 / mass); WakeUp(); }
+        public void AddForce(Vector3 f, ForceMode mode) { force += mode == ForceMode.Force ? f / mass : f; WakeUp(); }
         public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
-        public void AddTorque(Vector3 t, ForceMode mode) { torque += Scaled(t, mode, 1 / Inertia); WakeUp(); }
+        public void AddTorque(Vector3 t, ForceMode mode) { torque += mode == ForceMode.Force ? t / Inertia : t; WakeUp(); }
         public void MovePosition(Vector3 position) { transform.position = position; WakeUp(); }
-
-        // Turns a force of any mode into a change of velocity per step of dt (applied as * dt).
-        static Vector3 Scaled(Vector3 f, ForceMode mode, float inverseMass)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: return f * inverseMass;
-                case ForceMode.Acceleration: return f;
-                case ForceMode.Impulse: return f * inverseMass / Time.fixedDeltaTime;
-                default: return f / Time.fixedDeltaTime;
-            }
-        }
 
         Vector3 Size { get { return transform.lossyScale; } }
         float Inertia { get { Vector3 s = Size; return mass * (s.x * s.x + s.y * s.y + s.z * s.z) / 18; } }
