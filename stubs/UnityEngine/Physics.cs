@@ -23,8 +23,8 @@ namespace UnityEngine
         bool kinematic, sleeping;
         int calmSteps;
         Vector3 force, torque;
-        internal Vector3 angularVelocity;
-        internal HashSet<Collider> touching = new HashSet<Collider>();
+        Vector3 angularVelocity;
+        HashSet<Collider> touching = new HashSet<Collider>();
         public Vector3 velocity;
         public float maxAngularVelocity = 7;
 
@@ -37,6 +37,13 @@ namespace UnityEngine
         public void AddTorque(Vector3 t) { AddTorque(t, ForceMode.Force); }
         public void AddTorque(Vector3 t, ForceMode mode) { torque += mode == ForceMode.Force ? t / Inertia : t; WakeUp(); }
         public void MovePosition(Vector3 position) { transform.position = position; WakeUp(); }
+
+        internal override Component Clone(GameObject target)
+        {
+            Rigidbody r = (Rigidbody)base.Clone(target);
+            r.touching = new HashSet<Collider>();
+            return r;
+        }
 
         Vector3 Size { get { return transform.lossyScale; } }
         float Inertia { get { Vector3 s = Size; return mass * (s.x * s.x + s.y * s.y + s.z * s.z) / 18; } }
