@@ -95,7 +95,7 @@ namespace UnityEngine
             return c;
         }
 
-        static string Quote(string text) { return "\"" + text + "\""; }
+        internal static string Quote(string text) { return "\"" + text + "\""; }
         internal static string Name(Texture t) { return "[" + (t == null ? "" : t.name) + "]"; }
 
         // A button or toggle is pressed when it is the one that a `click` names and GUI is enabled.
@@ -227,21 +227,21 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] options) { return Button(text, GUI.skin.button, options); }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            Leaf("Button", style, text, "\"" + text + "\"", options);
+            Leaf("Button", style, text, GUI.Quote(text), options);
             return GUI.Press(text, style);
         }
 
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options)
         {
-            Leaf(value ? "Toggle(on)" : "Toggle(off)", style, text, "\"" + text + "\"", options);
+            Leaf(value ? "Toggle(on)" : "Toggle(off)", style, text, GUI.Quote(text), options);
             return GUI.Press(text, style) ? !value : value;
         }
 
         public static void Label(string text, params GUILayoutOption[] options) { Label(text, GUI.skin.label, options); }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Leaf("Label", style, text, "\"" + text + "\"", options); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Leaf("Label", style, text, GUI.Quote(text), options); }
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { Label(content.text, style, options); }
         public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { Leaf("Label", style, string.Empty, GUI.Name(image), options); }
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Leaf("Box", style, text, "\"" + text + "\"", options); }
+        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Leaf("Box", style, text, GUI.Quote(text), options); }
 
         internal static Rect AspectRect(float aspect)
         {
