@@ -138,7 +138,14 @@ public class GameBrowser : MonoBehaviour
 			}
 
 			error = loader.text;
-			ReadXML(loader.text);
+			try
+			{
+				ReadXML(loader.text);
+			}
+			catch (Exception eror)
+			{
+				Debug.LogWarning("Error in ReadXML: " + eror.Message);
+			}
 			ready = true;
 			if (infos != null)
 			{
@@ -153,7 +160,8 @@ public class GameBrowser : MonoBehaviour
 						}
 						if (imgLoad.error != null)
 						{
-							throw new System.Exception("WWW download img had an error:" + imgLoad.error);
+							Debug.LogWarning("WWW download img had an error:" + imgLoad.error);
+							continue;
 						}
 						info.Image = imgLoad.texture;
 					}

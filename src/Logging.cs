@@ -18,7 +18,7 @@ public class Logging
             var inputLines = File.ReadAllLines(FileName);
             foreach (var line in inputLines)
             {
-                var split = line.Split(new char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
+                var split = line.Split(new char[] { ':' }, 2);
                 lines.Add(new KeyValuePair<long, string>(Int64.Parse(split[0]), split[1]));
             }
         }

@@ -62,6 +62,8 @@ public class BrowserTests
             Assert.Contains(lines, l => l.StartsWith("warning: Error in ReadGames"));
             Assert.Equal(new[] { "Game 1", "Game 3" }, lines.Where(l => l.Contains("nameLabel")).Select(l => Regex.Match(l, "\"(.*)\"").Groups[1].Value));
         }
+        using (var g = new Game(data, "GameBrowser", "--catalog", Catalog(data, "<games>" + Entry(1, "none") + Entry(2, "64x64") + "</games>")))
+            Assert.Contains("Texture  [64x64.png]", string.Join("\n", g.Do("frames 10", "screen")));
     }
 
     [Fact]

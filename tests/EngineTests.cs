@@ -120,13 +120,15 @@ public class EngineTests
     public void TheHistoryKeepsTheNewestFiftyAcrossARestart()
     {
         var log = new Logging();
-        for (int i = 1; i <= 52; i++) log.AddLine("line " + i);
+        for (int i = 1; i <= 52; i++) log.AddLine("line: " + i);
         var lines = log.GetLines();
         Assert.Equal(50, lines.Count);
-        Assert.Equal(new[] { "line 52", "line 3" }, new[] { lines[0][1], lines[49][1] });
+        Assert.Equal(new[] { "line: 52", "line: 3" }, new[] { lines[0][1], lines[49][1] });
         Assert.Matches(@"^\d\d\.\d\d\.\d\d \d?\d:\d\d$", lines[0][0]);
         var restarted = new Logging();
         Assert.Equal(lines.Select(l => l[1]), restarted.GetLines().Select(l => l[1]));
+        restarted.AddLine("");
+        Assert.Equal("", new Logging().GetLines()[0][1]);
         restarted.Clear();
         Assert.Empty(new Logging().GetLines());
     }
