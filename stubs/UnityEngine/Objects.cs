@@ -60,7 +60,7 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            return Player.Objects.FirstOrDefault(o => !o.destroyed && o.name == name);
+            return Player.Live.FirstOrDefault(o => o.name == name);
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
@@ -253,7 +253,7 @@ namespace UnityEngine
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
-            Player.Print(string.Format("sound {0} volume {1:0.##} pitch 1", clip.name, volume));
+            Player.Sound(clip, volume, 1);
         }
     }
 

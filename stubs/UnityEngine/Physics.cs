@@ -148,12 +148,12 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
-        static IEnumerable<Collider> Colliders { get { return Player.Objects.Where(o => !o.destroyed).SelectMany(o => o.components.OfType<Collider>()); } }
+        static IEnumerable<Collider> Colliders { get { return Player.Live.SelectMany(o => o.components.OfType<Collider>()); } }
 
         internal static void Step(float dt)
         {
             List<Collider> statics = Colliders.Where(c => c.rigidbody == null).ToList();
-            List<Rigidbody> bodies = Player.Objects.Where(o => !o.destroyed).Select(o => o.rigidbody).Where(b => b != null).ToList();
+            List<Rigidbody> bodies = Player.Live.Select(o => o.rigidbody).Where(b => b != null).ToList();
             foreach (Rigidbody body in bodies) body.Step(dt, statics, bodies);
         }
 
@@ -198,7 +198,7 @@ namespace UnityEngine
 
         public static Camera main
         {
-            get { return Player.Objects.Where(o => !o.destroyed).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
+            get { return Player.Live.Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
         }
 
         float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
