@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The work scenes, the die reading and the rules the jobs rest on, run in this process.
+// The Roll and TestVectors scenes, the die reading and the rules beneath the table, run in this process.
 public class EngineTests
 {
     static EngineTests() { Program.RegisterAssets(); }
