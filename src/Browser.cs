@@ -38,8 +38,7 @@ public class GameBrowser : MonoBehaviour
 		}
 		if (!command)
 		{
-			float distrx = TouchHelper.Instance.inertia.y * 5f;
-			scroll.y += distrx;
+			scroll.y += TouchHelper.Instance.inertia.y * 5f;
 		}
 	}
 

@@ -106,7 +106,7 @@ public class GameBehavior : MonoBehaviour
         lockIcon = Resources.Load("Textures/icon/lock") as Texture2D;
         dot = Resources.Load("Textures/icon/stat_dot") as Texture2D;
         clickSound = Resources.Load("click") as AudioClip;
-        Sound = (PlayerPrefs.GetInt("sound", 1) == 1) ? true : false;
+        Sound = PlayerPrefs.GetInt("sound", 1) == 1;
         GameObject parent = GameObject.Find("cubes");
         wallpaperPlane = GameObject.Find("plane");
         stones = new List<DiceScript>();
@@ -261,8 +261,7 @@ public class GameBehavior : MonoBehaviour
         cellTable.transform.localScale = new Vector3((float)Screen.width / (float)Screen.height, 1.5f, 1);
         if (!command)
         {
-            var val = TouchHelper.Instance.inertia.y * 5f;
-            scroll.y += val;
+            scroll.y += TouchHelper.Instance.inertia.y * 5f;
         }
 
         foreach (var stone in stones)
