@@ -141,9 +141,9 @@ public class GameBrowser : MonoBehaviour
 			{
 				ReadXML(loader.text);
 			}
-			catch (Exception eror)
+			catch (Exception exception)
 			{
-				Debug.LogWarning("Error in ReadXML: " + eror.Message);
+				Debug.LogWarning("Error in ReadXML: " + exception.Message);
 			}
 			ready = true;
 			if (infos != null)
@@ -183,10 +183,10 @@ public class GameBrowser : MonoBehaviour
 					ReadGames(item);
 				}
 			}
-			catch (Exception eror)
+			catch (Exception exception)
 			{
-				Debug.LogWarning("Error in ReadXML: " + eror.Message);
-				error = "Error in ReadXML: " + eror.Message;
+				Debug.LogWarning("Error in ReadXML: " + exception.Message);
+				error = "Error in ReadXML: " + exception.Message;
 			}
 		}
 	}
@@ -208,10 +208,10 @@ public class GameBrowser : MonoBehaviour
 				GameInfoClass info = new GameInfoClass(name, id, img, link_android, link_ios, descript);
 				infos.Add(info);
 			}
-			catch (Exception eror)
+			catch (Exception exception)
 			{
-				Debug.LogWarning("Error in ReadGames: " + eror.Message);
-				error = "Error in ReadGames: " + eror.Message;
+				Debug.LogWarning("Error in ReadGames: " + exception.Message);
+				error = "Error in ReadGames: " + exception.Message;
 			}
 		}
 		infos = infos.OrderBy(i => i.Id).ToList();
