@@ -53,11 +53,11 @@ public class GameBrowser : MonoBehaviour
 
 		if (progress <= 1)
 		{
-			Rect outProgress = new Rect(Screen.width / 4, Screen.height - 50, (Screen.width / 2) * (progress), 30);
-			GUI.Box(outProgress, string.Empty);
+			Rect progressBar = new Rect(Screen.width / 4, Screen.height - 50, (Screen.width / 2) * (progress), 30);
+			GUI.Box(progressBar, string.Empty);
 
-			Rect dynProgress = new Rect(Screen.width / 4, Screen.height - 50, (Screen.width / 2), 30);
-			GUI.Label(dynProgress, string.Format("{0}%", (progress * 100).ToString("0.#")));
+			Rect progressText = new Rect(Screen.width / 4, Screen.height - 50, (Screen.width / 2), 30);
+			GUI.Label(progressText, string.Format("{0}%", (progress * 100).ToString("0.#")));
 		}
 
 		if (ready)
