@@ -13,7 +13,7 @@ public class Preload
 	Material[] customMaterials;
 	static Preload instance;
 	public Material[] Wallpapers;	
-	int cw;
+	int currentWallpaper;
 	
 	public Preload()
 	{
@@ -42,7 +42,7 @@ public class Preload
 	{
 		get
 		{
-		return cw;
+		return currentWallpaper;
 		}
 		set
 		{
@@ -51,11 +51,11 @@ public class Preload
 			// becomes 0.
 			if (val < 0) val = Wallpapers.Length-1;
 			if (val > Wallpapers.Length-1) val = 0;
-			if (val != cw)
+			if (val != currentWallpaper)
 			{
 				PlayerPrefs.SetInt("wallpaper", val);
 			}
-			cw = val;
+			currentWallpaper = val;
 		}
 	}
 	
