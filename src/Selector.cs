@@ -113,16 +113,16 @@ public class Selector : MonoBehaviour {
 
 		if (!command) {
 		// With no finger down, leftover swipe inertia keeps moving the carousel only while it
-		// moves away from the current stone's slot, scaled by tt. tt is 0 when a stone is centred
-		// and 0.5 midway between two, for example when stonePosY%space is 1.5. Otherwise the
-		// carousel eases toward the current slot.
+		// moves away from the current stone's slot, scaled by slotDistance. slotDistance is 0 when
+		// a stone is centred and 0.5 midway between two, for example when stonePosY%space is 1.5.
+		// Otherwise the carousel eases toward the current slot.
 		var toY = -TouchHelper.Instance.inertia.x*0.5f;
-		var tt = stonePosY%space;
-		tt = -Mathf.Abs(tt - (space/2));
-		tt = (tt+(space/2))/space;
+		var slotDistance = stonePosY%space;
+		slotDistance = -Mathf.Abs(slotDistance - (space/2));
+		slotDistance = (slotDistance+(space/2))/space;
 
 		if ((toY<0 && stonePosY-currentStoneIndex*space<0) || (toY>0 && stonePosY-currentStoneIndex*space>0)) {
-			stonePosY+= toY *tt;
+			stonePosY+= toY *slotDistance;
 		}else {
 			stonePosY = Mathf.Lerp(stonePosY, currentStoneIndex*space,Time.deltaTime*5);
 		}
@@ -141,15 +141,15 @@ public class Selector : MonoBehaviour {
 			// Height falls with distance from the centre: an offset of 0 gives 13cos(0) = 13, and
 			// one or more slots gives 13cos(0.4π), about 4. The highest stone becomes
 			// currentStoneIndex, and a tie keeps the lower index.
-			float minus = Mathf.Abs(Mathf.Clamp (stonePosY/space-i,-1,1))/2.5f;
-			minus = Mathf.Sin(Mathf.PI/2 + Mathf.PI * minus)*13;
+			float height = Mathf.Abs(Mathf.Clamp (stonePosY/space-i,-1,1))/2.5f;
+			height = Mathf.Sin(Mathf.PI/2 + Mathf.PI * height)*13;
 
-			if (activeElement.y<minus) {
-				activeElement = new Vector2(i,minus);
+			if (activeElement.y<height) {
+				activeElement = new Vector2(i,height);
 			}
 
 			GameObject go = stones[i];
-			go.transform.position =new Vector3(shift, minus, 0);
+			go.transform.position =new Vector3(shift, height, 0);
 
 			if (i==currentStoneIndex) {
 				go.transform.Rotate(Vector3.one, Time.deltaTime*30);
